@@ -374,7 +374,7 @@ namespace TrifoliumTimer {
         TimeSpan ts = dt - DateTime.Now;
 
         // totalSec is the progress denominator, in whole seconds.
-        totalSec = (int)Math.Floor(ts.TotalSeconds);
+        totalSec = (int)Math.Ceiling(ts.TotalSeconds);
         prevSec = -1;
 
         mainTimer.Start();
