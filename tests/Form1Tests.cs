@@ -44,6 +44,11 @@ namespace TrifoliumTimer {
       o.GetType().GetMethod(name, Private).Invoke(o, args);
     }
 
+    // Runs one of Form1's event handlers, as its control or timer does.
+    static void Click(Form1 f, string handler) {
+      Call(f, handler, null, EventArgs.Empty);
+    }
+
     static string Time(Form1 f) {
       return Get<Label>(f, "labelHour").Text + ":" + Get<Label>(f, "labelMin").Text + ":" + Get<Label>(f, "labelSec").Text;
     }
@@ -63,7 +68,7 @@ namespace TrifoliumTimer {
     // Ticks the countdown as if the target were this many seconds away.
     static void TickAt(Form1 f, double seconds) {
       Set(f, "estimated", DateTime.Now.AddSeconds(seconds));
-      Call(f, "mainTimer_Tick", null, EventArgs.Empty);
+      Click(f, "mainTimer_Tick");
     }
 
     static Color BarAt(Form1 f, double fraction) {
@@ -126,7 +131,7 @@ namespace TrifoliumTimer {
           d.Controls.OfType<NumericUpDown>().Single().Value = 99;
           d.AcceptButton.PerformClick();
         });
-        Call(f, label, null, EventArgs.Empty);
+        Click(f, label);
       }
       Assert.Equal("01:40:39", Time(f));
 
@@ -134,14 +139,14 @@ namespace TrifoliumTimer {
         d.Controls.OfType<NumericUpDown>().Single().Value = 5;
         ((Button)d.CancelButton).PerformClick();
       });
-      Call(f, "labelHour_Click", null, EventArgs.Empty);
+      Click(f, "labelHour_Click");
       Assert.Equal("01:40:39", Time(f));
     }
 
     [Fact]
     public void CountdownRoundsUpBlinksColonAndShrinksBar() {
       Form1 f = Open("3");
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       Assert.True(Get<Timer>(f, "mainTimer").Enabled);
       Assert.True(Button(f, "buttonStop").Enabled);
       Assert.False(Button(f, "buttonReset").Enabled);
@@ -161,13 +166,13 @@ namespace TrifoliumTimer {
     [Fact]
     public void PauseKeepsRemainingSecondsAndResumes() {
       Form1 f = Open("10");
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       TickAt(f, 7.4);
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       Assert.False(Get<Timer>(f, "mainTimer").Enabled);
       Assert.True(Button(f, "buttonReset").Enabled);
 
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       Assert.True(Get<Timer>(f, "mainTimer").Enabled);
       Assert.False(Button(f, "buttonReset").Enabled);
       double left = (Get<DateTime>(f, "estimated") - DateTime.Now).TotalSeconds;
@@ -177,15 +182,15 @@ namespace TrifoliumTimer {
     [Fact]
     public void StopEndsCountdownAndAlarm() {
       Form1 f = Open("5");
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       TickAt(f, 2.4);
-      Call(f, "buttonStop_Click", null, EventArgs.Empty);
+      Click(f, "buttonStop_Click");
       Assert.Equal("00:00:05", Time(f));
       Assert.False(Get<Timer>(f, "mainTimer").Enabled);
 
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       TickAt(f, -0.2);
-      Call(f, "buttonStop_Click", null, EventArgs.Empty);
+      Click(f, "buttonStop_Click");
       Assert.False(Alarm(f));
       Assert.Equal("00:00:05", Time(f));
       Assert.True(Button(f, "buttonStart").Enabled);
@@ -195,9 +200,9 @@ namespace TrifoliumTimer {
     [Fact]
     public void ResetClearsTheSetTime() {
       Form1 f = Open("1:2:3");
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
-      Call(f, "buttonReset_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
+      Click(f, "buttonStart_Click");
+      Click(f, "buttonReset_Click");
       Assert.Equal("00:00:00", Time(f));
       Assert.False(Get<bool>(f, "isPaused"));
       Assert.Equal(0, Get<int>(f, "hour") + Get<int>(f, "min") + Get<int>(f, "sec"));
@@ -206,7 +211,7 @@ namespace TrifoliumTimer {
     [Fact]
     public void ExpiryAlarmsBlinksAndStopsAfterAMinute() {
       Form1 f = Open("5");
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       TickAt(f, -0.2);
       Assert.False(Button(f, "buttonStart").Enabled);
       Assert.True(Alarm(f));
@@ -225,21 +230,21 @@ namespace TrifoliumTimer {
     [Fact]
     public void MuteTogglesAndSilencesAlarm() {
       Form1 f = Open("5");
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       TickAt(f, -0.2);
       Image sound = Button(f, "buttonMute").Image;
-      Call(f, "buttonMute_Click", null, EventArgs.Empty);
+      Click(f, "buttonMute_Click");
       Assert.True(Get<bool>(f, "muteFlag"));
       Assert.False(Alarm(f));
       Assert.NotSame(sound, Button(f, "buttonMute").Image);
 
-      Call(f, "buttonMute_Click", null, EventArgs.Empty);
-      Call(f, "buttonMute_Click", null, EventArgs.Empty);
+      Click(f, "buttonMute_Click");
+      Click(f, "buttonMute_Click");
       Assert.True(Get<bool>(f, "muteFlag"));
       Assert.Equal(16, new Bitmap(Button(f, "buttonMute").Image).Width);
 
-      Call(f, "buttonStop_Click", null, EventArgs.Empty);
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStop_Click");
+      Click(f, "buttonStart_Click");
       TickAt(f, -0.2);
       Assert.False(Alarm(f));
     }
@@ -252,7 +257,7 @@ namespace TrifoliumTimer {
         text = d.Controls.OfType<Label>().Single().Text;
         d.AcceptButton.PerformClick();
       });
-      Call(f, "buttonInfo_Click", null, EventArgs.Empty);
+      Click(f, "buttonInfo_Click");
       Assembly program = typeof(Form1).Assembly;
       Assert.Equal(program.GetCustomAttribute<AssemblyProductAttribute>().Product + " "
         + program.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion, text);
@@ -262,7 +267,7 @@ namespace TrifoliumTimer {
     [Fact]
     public void ClosingStopsAlarm() {
       Form1 f = Open("5");
-      Call(f, "buttonStart_Click", null, EventArgs.Empty);
+      Click(f, "buttonStart_Click");
       TickAt(f, -0.2);
       Assert.True(Alarm(f));
       f.Close();
