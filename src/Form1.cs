@@ -80,6 +80,8 @@ namespace TrifoliumTimer {
         hour = num.number;
         updateTimeLabel();
       }
+
+      num.Dispose();
     }
 
     private void labelMin_Click(object sender, EventArgs e) {
@@ -94,6 +96,8 @@ namespace TrifoliumTimer {
         min = num.number;
         updateTimeLabel();
       }
+
+      num.Dispose();
     }
 
     private void labelSec_Click(object sender, EventArgs e) {
@@ -108,6 +112,8 @@ namespace TrifoliumTimer {
         sec = num.number;
         updateTimeLabel();
       }
+
+      num.Dispose();
     }
 
     /// <summary>
