@@ -55,7 +55,7 @@ namespace TrifoliumTimer {
             // A --mute value other than true or false is ignored.
             mute(bool.Parse(arg.Substring(7)));
           }
-          catch (Exception e) { }
+          catch (Exception) { }
         }
       }
 
@@ -163,7 +163,7 @@ namespace TrifoliumTimer {
             sec = int.Parse(param[2]);
           }
         }
-        catch (System.Exception e) {
+        catch (System.Exception) {
           hour = min = sec = 0;
         }
       }
@@ -244,8 +244,6 @@ namespace TrifoliumTimer {
       if (ts.Milliseconds > 0)
         ts = ts.Add(TimeSpan.FromMilliseconds(1000 - ts.Milliseconds));
 
-      double seconds = Math.Ceiling(ts.Seconds + ts.Milliseconds / 1000.0);
-
       // Stores the rounded remaining time so resumeTimer can continue from it.
       timerH = (int)Math.Floor(ts.TotalHours);
       timerM = ts.Minutes;
@@ -260,7 +258,7 @@ namespace TrifoliumTimer {
       // prevSec limits redraws to one per whole second. Setting it to -1 at start forces the first
       // tick to draw.
       if (prevSec != totalSecFloor) {
-        drawProgress((double)ts.TotalSeconds / totalSec);
+        drawProgress(ts.TotalSeconds / totalSec);
       }
       prevSec = totalSecFloor;
 
@@ -371,9 +369,9 @@ namespace TrifoliumTimer {
         timerM = min;
         timerS = sec;
 
-        dt = dt.AddHours((double)timerH);
-        dt = dt.AddMinutes((double)timerM);
-        dt = dt.AddSeconds((double)timerS);
+        dt = dt.AddHours(timerH);
+        dt = dt.AddMinutes(timerM);
+        dt = dt.AddSeconds(timerS);
 
         estimated = dt;
 
@@ -433,13 +431,12 @@ namespace TrifoliumTimer {
       if (!mainTimer.Enabled) {
         DateTime dt = DateTime.Now;
 
-        dt = dt.AddHours((double)timerH);
-        dt = dt.AddMinutes((double)timerM);
-        dt = dt.AddSeconds((double)timerS);
+        dt = dt.AddHours(timerH);
+        dt = dt.AddMinutes(timerM);
+        dt = dt.AddSeconds(timerS);
 
         estimated = dt;
 
-        TimeSpan ts = dt - DateTime.Now;
         mainTimer.Start();
         isPaused = false;
         buttonStart.Image = Properties.Resources.pause;
