@@ -253,14 +253,14 @@ namespace TrifoliumTimer {
       labelMin.Text = String.Format("{0:D2}", ts.Minutes);
       labelSec.Text = String.Format("{0:D2}", ts.Seconds);
 
-      int totalSecFloor = (int)Math.Ceiling(ts.TotalSeconds);
+      int remainingSec = (int)Math.Ceiling(ts.TotalSeconds);
 
       // prevSec limits redraws to one per whole second. Setting it to -1 at start forces the first
       // tick to draw.
-      if (prevSec != totalSecFloor) {
+      if (prevSec != remainingSec) {
         drawProgress(ts.TotalSeconds / totalSec);
       }
-      prevSec = totalSecFloor;
+      prevSec = remainingSec;
 
     }
 
